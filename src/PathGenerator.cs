@@ -234,6 +234,8 @@ public class PathGenerator : MonoBehaviour
 
             // Set only after a normal chunk, so boss chunks leave it unchanged.
             genCount = 1;
+            // A normal chunk ends a run of boss rooms, so the next room brings a boss again.
+            roomLenght = 0;
 
         } else { // if a boss is spawning, do this instead
             // Tiling waits until the room is fully carved.

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+//The four directions an edge between two nodes can face
+public enum MazeDirection
+{
+    North,
+    East,
+    South,
+    West
+}
+
+public static class MazeDirections
+{
+    //Each step turns the edge 90 degrees about z
+    private static Quaternion[] rotations = {
+        Quaternion.identity,
+        Quaternion.Euler(0f, 0f, 90f),
+        Quaternion.Euler(0f, 0f, 180f),
+        Quaternion.Euler(0f, 0f, 270f)
+    };
+
+    public static Quaternion ToRotation(this MazeDirection direction)
+    {
+        return rotations[(int)direction];
+    }
+}

@@ -39,7 +39,8 @@ public static class Program
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture,
             "t={0:0.00} height={1:0.0} distance={2} points={3} lives={4} enemies={5} gun={6} chunks={7} boss={8}",
             Time.time, Player.Body.transform.position.y, DistanceCalculator.distance, PointsCounter.pointsCollected,
-            PlayerDeath.instance.lives, EnemieSpawner.instance.ActiveEnemies.Count, ShootingManager.activeGunIndx, chunks,
+            PlayerDeath.instance.lives, EnemieSpawner.instance.ActiveEnemies.Count,
+            Player.Body.GetComponent<ShootingManager>().Guns[ShootingManager.activeGunIndx].name, chunks,
             PathGenerator.bossMode));
     }
 }

@@ -146,15 +146,9 @@ namespace UnityEngine
         {
             foreach (var c in Host.routines) if (c.owner == this && c.routine == routine && routine != null) c.done = true;
         }
-        public void StopAllCoroutines() => Host.Stop(this, false);
 
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0);
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             Host.timers.Add(new Host.Timer { target = this, method = methodName, due = Time.time + time, rate = repeatRate });
-        public void CancelInvoke(string methodName = null)
-        {
-            foreach (var t in Host.timers) if (t.target == this && (methodName == null || t.method == methodName)) t.done = true;
-        }
     }
 
     public sealed class Coroutine

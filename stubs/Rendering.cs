@@ -143,7 +143,6 @@ namespace UnityEngine
         // Host side: how many times Play was called.
         public int playCount;
         public void Play() { isPlaying = true; playCount++; }
-        public void Stop() => isPlaying = false;
     }
 
     public class Animator : Behaviour

@@ -29,8 +29,6 @@ namespace UnityEngine
         public Vector3 lossyScale => p == null ? ls : Vector3.Scale(p.lossyScale, ls);
         public Vector3 up => rotation * Vector3.up;
         public Vector3 right => rotation * Vector3.right;
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
 
         // Moves along the object's own axes (Space.Self); the step is not scaled.
         public void Translate(Vector3 translation) => position += rotation * translation;

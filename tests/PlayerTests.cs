@@ -144,6 +144,8 @@ public class PlayerTests : SceneTest
         Assert.Equal(ScoreManager.RunPoints, PlayerPrefs.GetInt("BestPoints"));
         Host.Frame();
         Assert.Equal(1, material.GetFloat("_DissolveAmount"));
+        TouchSpikes();
+        Assert.Equal(0, death.lives);
     }
 
     [Fact]

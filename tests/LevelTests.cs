@@ -66,6 +66,11 @@ public class LevelTests : SceneTest
         Assert.Equal(new List<int> { 6, 7 }, exits[1]);
         Assert.Equal(2, PathGenerator.roomLenght);
         Assert.Single(EnemieSpawner.instance.ActiveEnemies, e => e.GetComponent<EnemyLife>().isBoss);
+        // a normal chunk ends the run of rooms, so the next room brings a boss again
+        PathGenerator.bossMode = false;
+        grid.generateDistance = 1000;
+        RunChunks(3);
+        Assert.Equal(0, PathGenerator.roomLenght);
     }
 
     [Fact]

@@ -24,7 +24,7 @@ public static class GameScene
         view.orthographic = true;
         view.orthographicSize = 40;
         view.aspect = 9 / 16f;
-        camera.AddComponent<IndependentCamera>().speed = 6;
+        camera.AddComponent<IndependentCamera>().playerViewHeight = 0.85f;
 
         GameObject dust = Prefab("Dust");
         dust.AddComponent<ParticleSystem>();

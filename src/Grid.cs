@@ -123,14 +123,15 @@ public class Grid : MonoBehaviour
         return newTile;
     }
 
-    public static Node ClosestWalkableNode(Vector3 worldPosition)
+    //The walkable node nearest the position, among those that suit when a test is given
+    public static Node ClosestWalkableNode(Vector3 worldPosition, System.Predicate<Node> suits = null)
     {
         Node closest = null;
         float closestDistance = float.MaxValue;
         foreach (Node node in walkableNodes)
         {
             float distance = Vector2.Distance(node.worldPosition, worldPosition);
-            if (distance < closestDistance)
+            if (distance < closestDistance && (suits == null || suits(node)))
             {
                 closestDistance = distance;
                 closest = node;

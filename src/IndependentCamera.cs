@@ -1,9 +1,11 @@
 using UnityEngine;
 
-//Moves the view up at its own pace while the run is on; ShakeScreen jitters it for a moment
+//Follows the player's height while the run is on and never moves down, so the player rides in the
+//upper part of the view; ShakeScreen jitters it for a moment
 public class IndependentCamera : MonoBehaviour
 {
-    public float speed = 5f;
+    //Where in the view's height the player rides, 0 at the bottom and 1 at the top
+    public float playerViewHeight = 0.85f;
     public float shakeTime = 0.2f;
     public float shakeAmount = 0.5f;
 
@@ -15,7 +17,11 @@ public class IndependentCamera : MonoBehaviour
         transform.position -= shakeOffset;
         if (GameStates.GameStarted)
         {
-            transform.position += Vector3.up * speed * Time.deltaTime;
+            float rise = Player.Body.transform.position.y - GetComponent<Camera>().ViewportToWorldPoint(new Vector3(0.5f, playerViewHeight, 0)).y;
+            if (rise > 0)
+            {
+                transform.position += Vector3.up * rise;
+            }
         }
 
         shakeOffset = Vector3.zero;

@@ -5,6 +5,10 @@ public class PlayerDeath : MonoBehaviour
 {
     public int lives = 3;
     public int maxLives = 5;
+    //As long as PlayerStates' respawn flash runs
+    public float flashTime = 2.4f;
+
+    private float deathEnd;
 
     private static PlayerDeath _instance;
 
@@ -25,14 +29,16 @@ public class PlayerDeath : MonoBehaviour
         lives = Mathf.Min(lives + 1, maxLives);
     }
 
-    //A run that has ended takes no more lives
+    //A death takes one life: a run that has ended, more touches in the same moment and touches
+    //while the respawn's flash runs take none
     public void Death()
     {
-        if (Player.IsDead)
+        if (Player.IsDead || Time.time < deathEnd)
         {
             return;
         }
         lives--;
+        deathEnd = Time.time + flashTime;
         if (lives > 0)
         {
             Player.ResetPlayerPosition(RespawnPosition());
@@ -49,9 +55,15 @@ public class PlayerDeath : MonoBehaviour
         }
     }
 
-    //The walkable node nearest the middle of the view
+    //The walkable node nearest the middle of the view that is in view and has a walkable node above it
     Vector3 RespawnPosition()
     {
-        return Grid.ClosestWalkableNode(Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, 0))).worldPosition;
+        Grid grid = Grid.instance;
+        return Grid.ClosestWalkableNode(Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, 0)), node =>
+        {
+            Vector3 view = Camera.main.WorldToViewportPoint(node.worldPosition);
+            int above = (node.gridY + 1) * grid.gridSizeX + node.gridX;
+            return view.x >= 0 && view.x <= 1 && view.y >= 0 && view.y <= 1 && above < grid.grid.Count && grid.grid[above].walkable;
+        }).worldPosition;
     }
 }

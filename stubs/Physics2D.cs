@@ -195,18 +195,20 @@ namespace UnityEngine
                         }
             }
             touching = now;
+            // Every contact found in the step gets its messages, even one that an earlier message moved;
+            // only a collider disabled or deactivated meanwhile gets none.
             foreach (var (a, b) in fresh)
             {
-                if (!Touch(a, b)) continue;
+                if (!Live(a) || !Live(b)) continue;
                 if (a.isTrigger || b.isTrigger)
                 {
                     Send(a.gameObject, "OnTriggerEnter2D", b);
-                    if (Touch(a, b)) Send(b.gameObject, "OnTriggerEnter2D", a);
+                    if (Live(a) && Live(b)) Send(b.gameObject, "OnTriggerEnter2D", a);
                 }
                 else if (Dynamic(a) || Dynamic(b))
                 {
                     Send(a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = b });
-                    if (Touch(a, b)) Send(b.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a });
+                    if (Live(a) && Live(b)) Send(b.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a });
                 }
             }
         }

@@ -14,27 +14,29 @@ public class EnemyTests : SceneTest
     static int Played(int sound) => SoundManager.instance.SoundFX[sound].Source.playCount;
 
     [Fact]
-    public void EnemiesComeWithArmsAndABossFollowsTheChunksUntilItFalls()
+    public void EnemiesComeWithArmsAndABossFollowsTheChunksUntilItFallsToTheShots()
     {
+        NoSpikes();
         RunUntil(() => spawner.ActiveEnemies.Count > 0, 3);
         EnemyLife enemy = spawner.ActiveEnemies[0].GetComponent<EnemyLife>();
         Assert.True(enemy.transform.position.y < Camera.main.ViewportToWorldPoint(Vector3.zero).y);
         Assert.Equal(enemy.transform.position + new Vector3(-2.4f, 0, 0), enemy.lArm.transform.position);
         Assert.Same(enemy.GetComponent<Rigidbody2D>(), enemy.rArm.GetComponent<HingeJoint2D>().connectedBody);
 
-        PlayerDeath.instance.lives = 100;
-        Grid.instance.generateDistance = 1000;
+        Grid grid = Grid.instance;
+        grid.generateDistance = 1000;
         RunUntil(() => PathGenerator.bossMode);
-        Assert.Equal(3 * Grid.instance.chunkRows, Grid.instance.gridSizeY);
+        Assert.Equal(3 * grid.chunkRows, grid.gridSizeY);
         RunUntil(() => spawner.ActiveEnemies.Any(e => e.GetComponent<EnemyLife>().isBoss));
         EnemyLife boss = spawner.ActiveEnemies.Single(e => e.GetComponent<EnemyLife>().isBoss).GetComponent<EnemyLife>();
-        Assert.Equal(3 * Grid.instance.chunkRows * Grid.instance.nodeSize, PathGenerator.bossRoomBottom);
+        Assert.Equal(3 * grid.chunkRows * grid.nodeSize, PathGenerator.bossRoomBottom);
         int enemies = spawner.ActiveEnemies.Count;
+        grid.generateDistance = 80;
         Run(2.5f);
         Assert.True(spawner.ActiveEnemies.Count <= enemies);
 
-        for (int i = 0; i < 100; i++) boss.takeDamage();
-        Assert.False(boss.gameObject.activeSelf);
+        RunUntil(() => !boss.gameObject.activeSelf, 120);
+        Assert.InRange(Camera.main.WorldToViewportPoint(Player.Body.transform.position).y, 0.7f, 1);
         Assert.False(PathGenerator.bossMode);
         Assert.Equal(150, spawner.bossHits);
         Assert.Equal(new Vector2(0, 40), Player.BodiesWForce[0].GetComponent<ConstantForce2D>().force);
@@ -68,13 +70,14 @@ public class EnemyTests : SceneTest
         Assert.Equal(explosions + 1, Played(0));
         Assert.Equal("10", GameObject.Find("KillPointsTxt(Clone)").GetComponent<UnityEngine.UI.Text>().text);
         Assert.Equal(position, GameObject.Find("EnemyExplosionParticle(Clone)").transform.position);
-        Vector3 view = Camera.main.transform.position;
+        // the view follows the player's height only, so a shake shows in its x
         Host.Frame();
-        Assert.NotEqual(view + Vector3.up * 6 * Time.deltaTime, Camera.main.transform.position);
+        Assert.NotEqual(0, Camera.main.transform.position.x);
         life.takeDamage();
         Assert.Equal(10, PointsCounter.pointsCollected);
         Run(1.1f);
         Assert.Null(GameObject.Find("KillPointsTxt(Clone)"));
+        Assert.Equal(0, Camera.main.transform.position.x, 4);
     }
 
     [Fact]

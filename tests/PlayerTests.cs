@@ -112,15 +112,16 @@ public class PlayerTests : SceneTest
         Assert.True(blob.FindDeepChild("Hat").gameObject.activeSelf);
     }
 
+    // Puts the whole blob on a wall, so that several of its parts touch the spikes at once
     static void TouchSpikes()
     {
         Node wall = Grid.instance.grid.First(n => n.tilePrefab != null && n.worldPosition.y > 0);
-        Player.Body.transform.position = wall.worldPosition;
+        Player.instance.transform.position += wall.worldPosition - Player.Body.transform.position;
         Host.Frame();
     }
 
     [Fact]
-    public void SpikesTakeALifeAndPutThePlayerBackUntilTheLastEndsTheRun()
+    public void SpikesTakeOneLifeADeathAndPutThePlayerBackUntilTheLastEndsTheRun()
     {
         Run(1);
         PlayerDeath death = PlayerDeath.instance;
@@ -128,12 +129,17 @@ public class PlayerTests : SceneTest
         TouchSpikes();
         Assert.Equal(2, death.lives);
         Assert.False(Player.IsDead);
-        Assert.Contains(Grid.walkableNodes, n => n.worldPosition == Player.Body.transform.position);
+        Node node = Grid.walkableNodes.First(n => n.worldPosition == Player.Body.transform.position);
+        Assert.True(Grid.instance.grid[(node.gridY + 1) * Grid.instance.gridSizeX + node.gridX].walkable);
+        Assert.InRange(Camera.main.WorldToViewportPoint(node.worldPosition).y, 0, 1);
         Assert.All(Player.BodiesWForce, b => Assert.False(b.GetComponent<Rigidbody2D>().isKinematic));
         Assert.Equal(1, material.GetFloat("_OuterEdgeThickness"));
+        // touches while the flash runs take no life
+        TouchSpikes();
+        Assert.Equal(2, death.lives);
         foreach (Rigidbody2D part in Player.instance.GetComponentsInChildren<Rigidbody2D>()) part.isKinematic = part != BodyRb;
         BodyRb.velocity = Vector2.zero;
-        Run(0.32f);
+        Run(2.4f);
         Assert.Equal(0, material.GetFloat("_OuterEdgeThickness"));
 
         death.lives = 1;
@@ -144,6 +150,8 @@ public class PlayerTests : SceneTest
         Assert.Equal(ScoreManager.RunPoints, PlayerPrefs.GetInt("BestPoints"));
         Host.Frame();
         Assert.Equal(1, material.GetFloat("_DissolveAmount"));
+        Player.instance.transform.position += new Vector3(100, 0, 0);
+        Run(2.4f);
         TouchSpikes();
         Assert.Equal(0, death.lives);
     }

@@ -32,7 +32,8 @@ public class EnemieSpawner : MonoBehaviour
 
     public void StartSpawn()
     {
-        StopCoroutine(SpawnRoutine);
+        //Only a routine that was started can be stopped
+        if (SpawnRoutine != null) StopCoroutine(SpawnRoutine);
         SpawnRoutine = StartCoroutine(Spawn());
     }
 
@@ -79,7 +80,7 @@ public class EnemieSpawner : MonoBehaviour
     //Normal spawning stops and the boss comes in at the bottom of the boss room
     public void SpawnBigBoss()
     {
-        StopCoroutine(SpawnRoutine);
+        if (SpawnRoutine != null) StopCoroutine(SpawnRoutine);
         Vector3 position = new Vector3(Player.Body.transform.position.x, PathGenerator.bossRoomBottom, 0);
         GameObject boss = PoolManager.instance.ReuseObject(Boss, position, Quaternion.identity);
         boss.GetComponent<EnemyLife>().SetMaxHits(bossHits);

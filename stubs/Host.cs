@@ -15,6 +15,7 @@ namespace UnityEngine
         internal static readonly List<Collider2D> colliders = new List<Collider2D>();
         internal static readonly List<Rigidbody2D> bodies = new List<Rigidbody2D>();
         internal static readonly List<Camera> cameras = new List<Camera>();
+        internal static readonly List<HingeJoint2D> hinges = new List<HingeJoint2D>();
         static bool building;
         // Exceptions thrown by scripts inside engine messages and coroutines (logged, not rethrown, as Unity does).
         public static readonly List<Exception> Errors = new List<Exception>();
@@ -55,6 +56,7 @@ namespace UnityEngine
                 colliders.RemoveAll(c => c.destroyed);
                 bodies.RemoveAll(r => r.destroyed);
                 cameras.RemoveAll(c => c.destroyed);
+                hinges.RemoveAll(h => h.destroyed);
                 routines.RemoveAll(c => c.done);
                 timers.RemoveAll(t => t.done);
                 RunStarts();
@@ -86,7 +88,7 @@ namespace UnityEngine
                 foreach (var c in g.comps) c.destroyed = true;
             }
             objects.Clear(); behaviours.Clear(); starts.Clear(); pending.Clear(); routines.Clear(); timers.Clear();
-            colliders.Clear(); bodies.Clear(); cameras.Clear(); Errors.Clear();
+            colliders.Clear(); bodies.Clear(); cameras.Clear(); hinges.Clear(); Errors.Clear();
             building = false;
             Input.Reset();
             Physics2D.Reset();
@@ -173,6 +175,7 @@ namespace UnityEngine
                 case Collider2D k: colliders.Add(k); break;
                 case Rigidbody2D r: bodies.Add(r); break;
                 case Camera cam: cameras.Add(cam); break;
+                case HingeJoint2D h: hinges.Add(h); break;
             }
         }
 

@@ -140,7 +140,8 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName) => Host.StartCoroutine(this, Host.Call(this, methodName) as IEnumerator);
         public void StopCoroutine(Coroutine routine)
         {
-            if (routine != null) routine.done = true;
+            if (routine == null) throw new NullReferenceException("routine is null");
+            routine.done = true;
         }
         public void StopCoroutine(IEnumerator routine)
         {

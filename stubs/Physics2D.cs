@@ -83,10 +83,20 @@ namespace UnityEngine
 
     public class Joint2D : Behaviour
     {
-        public Rigidbody2D connectedBody;
+        Rigidbody2D body;
         public float breakForce = float.PositiveInfinity;
         public bool autoConfigureConnectedAnchor = true;
         public Vector2 anchor, connectedAnchor;
+        // With autoConfigureConnectedAnchor, joining sets the connected anchor where the anchor is now, in the connected body's space.
+        public Rigidbody2D connectedBody
+        {
+            get => body;
+            set
+            {
+                body = value;
+                if (autoConfigureConnectedAnchor && value != null) connectedAnchor = value.transform.InverseTransformPoint(transform.TransformPoint(anchor));
+            }
+        }
     }
     public class HingeJoint2D : Joint2D { }
     public class SpringJoint2D : Joint2D
@@ -155,6 +165,16 @@ namespace UnityEngine
                 r.force = Vector2.zero;
                 r.torque = 0;
             }
+
+            // The one joint rule: a hinged body moves by the mean gap between its anchors and their connected anchors.
+            var gaps = new Dictionary<Transform, (Vector2 sum, int count)>();
+            foreach (var h in Host.hinges)
+            {
+                if (h.destroyed || !h.enabled || h.connectedBody == null || !h.gameObject.activeInHierarchy) continue;
+                gaps.TryGetValue(h.transform, out var g);
+                gaps[h.transform] = (g.sum + (Vector2)h.connectedBody.transform.TransformPoint(h.connectedAnchor) - (Vector2)h.transform.TransformPoint(h.anchor), g.count + 1);
+            }
+            foreach (var (t, g) in gaps) t.position += (Vector3)(g.sum / g.count);
 
             // Broad phase: a spatial hash of every live collider, queried around the ones with a body.
             const float S = 2f;

@@ -22,6 +22,11 @@ public class EnemyTests : SceneTest
         Assert.True(enemy.transform.position.y < Camera.main.ViewportToWorldPoint(Vector3.zero).y);
         Assert.Equal(enemy.transform.position + new Vector3(-2.4f, 0, 0), enemy.lArm.transform.position);
         Assert.Same(enemy.GetComponent<Rigidbody2D>(), enemy.rArm.GetComponent<HingeJoint2D>().connectedBody);
+        // the arms go along with the body
+        Vector3 from = enemy.transform.position;
+        Run(0.3f);
+        Assert.True(Vector3.Distance(from, enemy.transform.position) > 1);
+        Assert.Equal(enemy.transform.position + new Vector3(2.4f, 0, 0), enemy.rArm.transform.position);
 
         Grid grid = Grid.instance;
         grid.generateDistance = 1000;
@@ -30,19 +35,19 @@ public class EnemyTests : SceneTest
         RunUntil(() => spawner.ActiveEnemies.Any(e => e.GetComponent<EnemyLife>().isBoss));
         EnemyLife boss = spawner.ActiveEnemies.Single(e => e.GetComponent<EnemyLife>().isBoss).GetComponent<EnemyLife>();
         Assert.Equal(3 * grid.chunkRows * grid.nodeSize, PathGenerator.bossRoomBottom);
-        int enemies = spawner.ActiveEnemies.Count;
+        // an enemy's spawn plays sound 2
+        int spawned = Played(2);
         grid.generateDistance = 80;
         Run(2.5f);
-        Assert.True(spawner.ActiveEnemies.Count <= enemies);
+        Assert.Equal(spawned, Played(2));
 
         RunUntil(() => !boss.gameObject.activeSelf, 120);
         Assert.InRange(Camera.main.WorldToViewportPoint(Player.Body.transform.position).y, 0.7f, 1);
         Assert.False(PathGenerator.bossMode);
         Assert.Equal(150, spawner.bossHits);
         Assert.Equal(new Vector2(0, 40), Player.BodiesWForce[0].GetComponent<ConstantForce2D>().force);
-        int before = spawner.ActiveEnemies.Count;
         Run(2.1f);
-        Assert.True(spawner.ActiveEnemies.Count > before);
+        Assert.True(Played(2) > spawned);
     }
 
     [Fact]

@@ -51,13 +51,16 @@ public class ShootingTests : SceneTest
     {
         Input.Press("0");
         var shotTimes = new List<float>();
+        var angles = new HashSet<float>();
         for (int frame = 0; frame < 150; frame++)
         {
             int before = Shots(5);
             Host.Frame();
-            if (Shots(5) > before) shotTimes.Add(Time.time);
+            if (Shots(5) == before) continue;
+            shotTimes.Add(Time.time);
+            angles.UnionWith(ActiveBullets().Select(b => Mathf.Round(b.rotation.eulerAngles.z)));
         }
-        Assert.Equal(new[] { 0f, 15f, 345f }, ActiveBullets().Select(b => Mathf.Round(b.rotation.eulerAngles.z)).Distinct().OrderBy(z => z).ToArray());
+        Assert.Equal(new[] { 0f, 15f, 345f }, angles.OrderBy(z => z).ToArray());
         // shots come at the fire rate within a burst of 1 s, and a reload of 0.5 s parts the bursts
         var gaps = shotTimes.Zip(shotTimes.Skip(1), (a, b) => b - a).ToList();
         Assert.All(gaps, gap => Assert.True(System.Math.Abs(gap - 0.26f) < 0.01f || gap >= 0.5f));
@@ -94,6 +97,12 @@ public class ShootingTests : SceneTest
         Assert.Same(shooting.LeftHand.GetComponent<Rigidbody2D>(), hinges[0].connectedBody);
         Assert.Same(shooting.RightHand.GetComponent<Rigidbody2D>(), hinges[1].connectedBody);
         Assert.Equal((Vector2)twoHanded.LeftHandle.transform.localPosition, hinges[0].anchor);
+        // the hinges keep the gun's handles on the hands as the player rises
+        float height = Player.Body.transform.position.y;
+        Run(0.5f);
+        Assert.True(Player.Body.transform.position.y > height + 1);
+        Vector2 handles = twoHanded.LeftHandle.transform.position + twoHanded.RightHandle.transform.position;
+        Assert.True(Vector2.Distance(shooting.LeftHand.transform.position + shooting.RightHand.transform.position, handles) < 0.01f);
 
         Input.Press("8");
         Host.Frame();

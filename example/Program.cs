@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 using UnityEngine;
 
 // Starts the game: loads the scene and runs its frames, pressing the keys that standard input names.
@@ -13,6 +14,7 @@ public static class Program
     public static void Main()
     {
         PathGenerator.OnChunkDone += () => chunks++;
+        PlayerPrefs.UseFile(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "blob-climber", "prefs"));
         GameScene.Build();
         string line;
         while ((line = Console.ReadLine()) != null)

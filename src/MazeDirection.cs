@@ -11,12 +11,12 @@ public enum MazeDirection
 
 public static class MazeDirections
 {
-    //Each step turns the edge 90 degrees about z
+    //Each step turns the edge 90 degrees clockwise, a negative turn about z
     private static Quaternion[] rotations = {
         Quaternion.identity,
-        Quaternion.Euler(0f, 0f, 90f),
+        Quaternion.Euler(0f, 0f, 270f),
         Quaternion.Euler(0f, 0f, 180f),
-        Quaternion.Euler(0f, 0f, 270f)
+        Quaternion.Euler(0f, 0f, 90f)
     };
 
     public static Quaternion ToRotation(this MazeDirection direction)

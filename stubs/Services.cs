@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (not the real engine): time, logging, prefs, input, UI and events, analytics, social and Google Play Games.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine.SocialPlatforms;
 
@@ -20,12 +21,33 @@ namespace UnityEngine
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
     }
 
+    // Kept in a file that the host names, so that they last from one start to the next.
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, int> ints = new Dictionary<string, int>();
+        static string file;
+
+        // Host side: the prefs are what the file holds, and each change is written to it.
+        public static void UseFile(string path)
+        {
+            file = path;
+            ints.Clear();
+            if (File.Exists(path))
+                foreach (var line in File.ReadAllLines(path))
+                {
+                    int i = line.LastIndexOf('=');
+                    ints[line.Substring(0, i)] = int.Parse(line.Substring(i + 1));
+                }
+        }
+
         public static int GetInt(string key, int defaultValue = 0) => ints.TryGetValue(key, out int v) ? v : defaultValue;
-        public static void SetInt(string key, int value) => ints[key] = value;
-        public static void DeleteAll() => ints.Clear();
+        public static void SetInt(string key, int value)
+        {
+            ints[key] = value;
+            if (file == null) return;
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
+            File.WriteAllLines(file, ints.Select(p => p.Key + "=" + p.Value));
+        }
     }
 
     public enum KeyCode { LeftArrow, RightArrow }

@@ -38,7 +38,7 @@ public class LevelTests : SceneTest
                 if (node.walkable) continue;
                 Assert.True(node.tilePrefab.activeSelf);
                 Assert.Equal(node.worldPosition, node.tilePrefab.transform.position);
-                Assert.NotNull(node.tilePrefab.GetComponent<SpriteRenderer>().sprite);
+                Assert.Contains(node.tilePrefab.GetComponent<SpriteRenderer>().sprite, node.tilePrefab.GetComponent<TileSpritePicker>().Sprites);
             }
     }
 
@@ -162,6 +162,7 @@ public class LevelTests : SceneTest
         Assert.Same(Cell(2, 1), wall.otherCell);
         Assert.Equal(MazeDirection.East, wall.direction);
         Assert.Equal(Vector3.zero, wall.transform.localPosition);
-        Assert.Equal(90f, wall.transform.localRotation.eulerAngles.z, 3);
+        // an edge that faces North (up) turns clockwise toward East
+        Assert.True(Vector3.Distance(Vector3.right, wall.transform.up) < 0.001f);
     }
 }

@@ -82,12 +82,22 @@ public class PlayerTests : SceneTest
         NoSpikes();
         var parts = Player.instance.GetComponentsInChildren<Rigidbody2D>();
         Assert.All(parts, rb => Assert.True(rb.isKinematic));
-        GameObject side = Player.BodiesWForce[1];
-        side.transform.position += new Vector3(0.5f, 0, 0);
-        Run(0.1f);
+        Player.instance.transform.position += new Vector3(5, 0, 0);
+        Host.Frame();
         Assert.True(GameStates.GameStarted);
         Assert.All(parts, rb => Assert.False(rb.isKinematic));
-        Assert.True(side.GetComponent<Rigidbody2D>().velocity.x < 0);
+        // with the upward force off, the next frame's push alone moves the parts from rest
+        foreach (GameObject part in Player.BodiesWForce)
+        {
+            part.GetComponent<ConstantForce2D>().enabled = false;
+            part.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+        }
+        Host.Frame();
+        Assert.All(Player.BodiesWForce, b => Assert.True(b.GetComponent<Rigidbody2D>().velocity.y > 0));
+        // a part left of the player, though right of the view's middle, is pulled right toward the player's x
+        GameObject left = Player.BodiesWForce[4];
+        Assert.True(left.transform.position.x < Player.Body.transform.position.x && left.transform.position.x > Camera.main.transform.position.x);
+        Assert.True(left.GetComponent<Rigidbody2D>().velocity.x > 0);
     }
 
     [Fact]

@@ -1,15 +1,23 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test loads the example's scene afresh, as the game starts, and runs it frame by frame.
-public abstract class SceneTest
+public abstract class SceneTest : System.IDisposable
 {
-    protected SceneTest()
+    readonly string prefs = Path.GetTempFileName();
+
+    protected SceneTest() => Start();
+
+    public void Dispose() => File.Delete(prefs);
+
+    // A start of the game, with the prefs that the test's last start left
+    protected void Start()
     {
         Host.Clear();
-        PlayerPrefs.DeleteAll();
+        PlayerPrefs.UseFile(prefs);
         PathGenerator.pathCount = 1;
         PlayerControls.useButtonControls = true;
         GameScene.Build();

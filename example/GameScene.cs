@@ -5,6 +5,8 @@ using UnityEngine.UI;
 // The game's scene, built as the engine would load it, with blank sprites for the art.
 public static class GameScene
 {
+    // What the shop button's click spends, as its inspector argument
+    public const int ShopCost = 20;
     public const int Walls = 8, Bullets = 10, Pickups = 11, PlayerColliders = 12, BodiesWForce = 13, EnemyBullets = 14, Enemies = 19;
 
     public static void Build()
@@ -120,6 +122,13 @@ public static class GameScene
         preferences.musicToggle = UIToggle("MusicToggle", true, preferences.ToggleMusic);
         preferences.buttonsToggle = UIToggle("ButtonsToggle", true, preferences.ToggleButtonControls);
         preferences.swipesToggle = UIToggle("SwipesToggle", false, null);
+        UIButton("Leaderboard").onClick.AddListener(score.OnShowLeaderboard);
+        // The ad service is not in the code: this button stands for its reward callback
+        UIButton("AdReward").onClick.AddListener(score.RewardForAd);
+        UIButton("Shop").onClick.AddListener(() => score.SpendCredits(ShopCost));
+        HoldButton shoot = Obj("Shoot").AddComponent<HoldButton>();
+        shoot.onPress.AddListener(controls.shootButtonDown);
+        shoot.onRelease.AddListener(controls.shootButtonUp);
         manager.AddComponent<GameStates>();
         Host.EndScene();
     }
@@ -292,6 +301,29 @@ public static class GameScene
         return weapon;
     }
 
+    // Clicks the screen's button or toggle of that name: a button runs its onClick, a held button is pressed and let go
+    // after the given frame, a toggle flips. False when the screen has no such control.
+    public static bool Click(string name, System.Action frame)
+    {
+        GameObject control = GameObject.Find(name);
+        if (control == null) return false;
+        if (control.GetComponent<Button>() is Button button) button.onClick.Invoke();
+        else if (control.GetComponent<HoldButton>() is HoldButton hold)
+        {
+            hold.onPress.Invoke();
+            frame();
+            hold.onRelease.Invoke();
+        }
+        else if (control.GetComponent<Toggle>() is Toggle toggle) toggle.isOn = !toggle.isOn;
+        else return false;
+        return true;
+    }
+
+    static Button UIButton(string name)
+    {
+        return Obj(name).AddComponent<Button>();
+    }
+
     static Toggle UIToggle(string name, bool isOn, System.Action<Toggle> onChange)
     {
         Toggle toggle = Obj(name).AddComponent<Toggle>();
@@ -342,4 +374,11 @@ public static class GameScene
         circle.radius = radius;
         circle.isTrigger = trigger;
     }
+}
+
+// A button that acts while held: the screen calls onPress when a finger goes down on it and onRelease when it lifts
+// (an EventTrigger's Pointer Down and Pointer Up)
+public class HoldButton : MonoBehaviour
+{
+    public UnityEngine.Events.UnityEvent onPress = new UnityEngine.Events.UnityEvent(), onRelease = new UnityEngine.Events.UnityEvent();
 }

@@ -4,8 +4,9 @@ using System.IO;
 using UnityEngine;
 
 // Starts the game: loads the scene and runs its frames, pressing the keys that standard input names.
-// One command a line: a key or button name pressed for one frame (RightArrow, LeftArrow, Jump, 1 to 5, 8, 9, 0)
-// or "wait S" for S seconds of game time. A status line is printed once a game second.
+// One command a line: a key or button name pressed for one frame (RightArrow, LeftArrow, Jump, 1 to 5, 8, 9, 0),
+// "wait S" for S seconds of game time, "click NAME" for the screen's button or toggle of that name, or
+// "swipe left" and "swipe right" for a finger's swipe. A status line is printed once a game second.
 public static class Program
 {
     static int chunks;
@@ -25,6 +26,14 @@ public static class Program
                 int frames = (int)Math.Round(float.Parse(line.Substring(5), CultureInfo.InvariantCulture) / Time.fixedDeltaTime);
                 for (int i = 0; i < frames; i++) Frame();
             }
+            else if (line.StartsWith("click "))
+            {
+                if (!GameScene.Click(line.Substring(6), Frame)) Console.WriteLine("No " + line.Substring(6) + " on the screen");
+            }
+            else if (line == "swipe left" || line == "swipe right")
+            {
+                Swipe(line == "swipe left" ? -100 : 100);
+            }
             else if (line.Length > 0)
             {
                 Input.Press(line);
@@ -33,16 +42,32 @@ public static class Program
         }
     }
 
+    // One finger: down, held still, then lifted 0.1 s later the given pixels to the side
+    static void Swipe(float pixels)
+    {
+        Vector2 start = new Vector2(540, 960);
+        Input.AddTouch(new Touch { position = start, phase = TouchPhase.Began });
+        Frame();
+        for (int i = 1; i < 5; i++)
+        {
+            Input.AddTouch(new Touch { position = start, phase = TouchPhase.Stationary });
+            Frame();
+        }
+        Input.AddTouch(new Touch { position = start + new Vector2(pixels, 0), phase = TouchPhase.Ended });
+        Frame();
+    }
+
     static void Frame()
     {
         Host.Frame();
         if (Time.time + 0.001f < nextStatus) return;
         nextStatus += 1;
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture,
-            "t={0:0.00} height={1:0.0} distance={2} points={3} lives={4} enemies={5} gun={6} chunks={7} boss={8}",
-            Time.time, Player.Body.transform.position.y, DistanceCalculator.distance, PointsCounter.pointsCollected,
-            PlayerDeath.instance.lives, EnemieSpawner.instance.ActiveEnemies.Count,
-            Player.Body.GetComponent<ShootingManager>().Guns[ShootingManager.activeGunIndx].name, chunks,
-            PathGenerator.bossMode));
+            "t={0:0.00} height={1:0.0} x={2:0.0} distance={3} points={4} lives={5} enemies={6} gun={7} chunks={8} boss={9} credits={10} best={11} sfx={12} music={13} controls={14}",
+            Time.time, Player.Body.transform.position.y, Player.Body.transform.position.x, DistanceCalculator.distance,
+            PointsCounter.pointsCollected, PlayerDeath.instance.lives, EnemieSpawner.instance.ActiveEnemies.Count,
+            Player.Body.GetComponent<ShootingManager>().Guns[ShootingManager.activeGunIndx].name, chunks, PathGenerator.bossMode,
+            PlayerPrefs.GetInt("Credits"), PlayerPrefs.GetInt("BestPoints"), SoundManager.instance.SoundFX[0].Source.mute ? "muted" : "on",
+            AudioControls.instance.Music[0].mute ? "muted" : "on", PlayerControls.useButtonControls ? "buttons" : "swipes"));
     }
 }

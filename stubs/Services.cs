@@ -140,6 +140,16 @@ namespace UnityEngine.SocialPlatforms
 
 namespace UnityEngine.Events
 {
+    public class UnityEvent
+    {
+        readonly List<Action> calls = new List<Action>();
+        public void AddListener(Action call) => calls.Add(call);
+        public void Invoke()
+        {
+            foreach (var c in calls.ToArray()) c();
+        }
+    }
+
     public class UnityEvent<T0>
     {
         readonly List<Action<T0>> calls = new List<Action<T0>>();
@@ -154,6 +164,7 @@ namespace UnityEngine.Events
 namespace UnityEngine.UI
 {
     public class Text : Behaviour { public string text; }
+    public class Button : Behaviour { public Events.UnityEvent onClick = new Events.UnityEvent(); }
     public class Slider : Behaviour { }
 
     // Setting isOn to a new value calls the onValueChanged listeners, as a click would.
@@ -178,7 +189,7 @@ namespace UnityEngine.Analytics
 {
     public enum AnalyticsResult { Ok }
 
-    // Records each event where the host can read it.
+    // Records each event where the host can read it, and writes it as a line.
     public static class Analytics
     {
         public static readonly List<(string name, IDictionary<string, object> data)> Events = new List<(string, IDictionary<string, object>)>();
@@ -186,6 +197,7 @@ namespace UnityEngine.Analytics
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
             Events.Add((customEventName, eventData));
+            Console.WriteLine("Analytics event " + customEventName + string.Concat((eventData ?? new Dictionary<string, object>()).Select(p => " " + p.Key + "=" + p.Value)));
             return AnalyticsResult.Ok;
         }
     }

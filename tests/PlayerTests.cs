@@ -86,13 +86,13 @@ public class PlayerTests : SceneTest
         Host.Frame();
         Assert.True(GameStates.GameStarted);
         Assert.All(parts, rb => Assert.False(rb.isKinematic));
-        // with the upward force off, the next frame's push alone moves the parts from rest
+        // with the upward force off, the push alone moves the parts from rest
         foreach (GameObject part in Player.BodiesWForce)
         {
             part.GetComponent<ConstantForce2D>().enabled = false;
             part.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         }
-        Host.Frame();
+        Run(0.04f);
         Assert.All(Player.BodiesWForce, b => Assert.True(b.GetComponent<Rigidbody2D>().velocity.y > 0));
         // a part left of the player, though right of the view's middle, is pulled right toward the player's x
         GameObject left = Player.BodiesWForce[4];

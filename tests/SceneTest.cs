@@ -40,6 +40,9 @@ public abstract class SceneTest : System.IDisposable
         Assert.Empty(Host.Errors);
     }
 
+    // Clicks the screen's button or toggle of that name, as the example does
+    protected static void Click(string name) => Assert.True(GameScene.Click(name, () => Host.Frame()));
+
     // For tests of moves that are not about the spiked walls
     protected static void NoSpikes() => Physics2D.IgnoreLayerCollision(GameScene.Walls, GameScene.BodiesWForce);
 

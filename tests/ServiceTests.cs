@@ -24,23 +24,27 @@ public class ServiceTests : SceneTest
         Assert.Equal(100000, ScoreManager.bestPointsValue);
 
         PlayerPrefs.SetInt("Credits", 5);
-        score.RewardForAd();
+        Click("AdReward");
         int credits = PlayerPrefs.GetInt("Credits");
         Assert.InRange(credits, 25, 54);
         Assert.Equal((credits - 5).ToString(), score.BigCreditsValue.text);
         Assert.Equal(credits.ToString(), score.CreditsValue.text);
         Assert.True(score.AdRewardDisplay.activeSelf);
-        score.SpendCredits(credits + 10);
-        Assert.Equal("-10", score.CreditsValue.text);
+        Click("Shop");
+        string left = (credits - GameScene.ShopCost).ToString();
+        Assert.Equal(left, score.CreditsValue.text);
+        // the next start shows the credits and keeps the best
+        Start();
+        Assert.Equal(left, ScoreManager.instance.CreditsValue.text);
+        Assert.Equal(100000, PlayerPrefs.GetInt("BestPoints"));
     }
 
     [Fact]
-    public void SavedSettingsSetTheTogglesWhichSaveAndApplyThem()
+    public void TogglesSaveTheSettingsWhichTheNextStartSetsBackAndTheyApplyThem()
     {
-        Host.Clear();
-        PlayerPrefs.SetInt("SFX_ON", 1);
-        PlayerPrefs.SetInt("BUTTONS_OFF", 1);
-        GameScene.Build();
+        Click("SFXToggle");
+        Click("ButtonsToggle");
+        Start();
         PlayerPreferences preferences = Object.FindObjectOfType<PlayerPreferences>();
         Assert.False(preferences.sfxToggle.isOn);
         Assert.True(preferences.musicToggle.isOn);
@@ -50,9 +54,9 @@ public class ServiceTests : SceneTest
         Assert.All(SoundManager.instance.SoundFX, sound => Assert.True(sound.Source.mute));
         Assert.False(AudioControls.instance.Music[0].mute);
 
-        preferences.sfxToggle.isOn = true;
-        preferences.musicToggle.isOn = false;
-        preferences.buttonsToggle.isOn = true;
+        Click("SFXToggle");
+        Click("MusicToggle");
+        Click("ButtonsToggle");
         Assert.Equal(0, PlayerPrefs.GetInt("SFX_ON"));
         Assert.Equal(1, PlayerPrefs.GetInt("MUSIC_ON"));
         Assert.Equal(0, PlayerPrefs.GetInt("BUTTONS_OFF"));

@@ -18,11 +18,11 @@ public class StartTests : SceneTest
         System.Console.SetOut(output);
         try
         {
-            score.OnShowLeaderboard();
+            Click("Leaderboard");
             Assert.True(Social.localUser.authenticated);
             PlayerPrefs.SetInt("BestPoints", 500);
             score.SetScore();
-            score.OnShowLeaderboard();
+            Click("Leaderboard");
         }
         finally { System.Console.SetOut(console); }
         Assert.Equal(new long[] { 500 }, Social.Boards[ScoreManager.LeaderBoardID]);

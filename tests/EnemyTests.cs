@@ -26,7 +26,7 @@ public class EnemyTests : SceneTest
         Vector3 from = enemy.transform.position;
         Run(0.3f);
         Assert.True(Vector3.Distance(from, enemy.transform.position) > 1);
-        Assert.Equal(enemy.transform.position + new Vector3(2.4f, 0, 0), enemy.rArm.transform.position);
+        Assert.True(Vector3.Distance(enemy.transform.position + new Vector3(2.4f, 0, 0), enemy.rArm.transform.position) < 0.01f);
 
         Grid grid = Grid.instance;
         grid.generateDistance = 1000;

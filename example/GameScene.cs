@@ -121,7 +121,9 @@ public static class GameScene
         preferences.sfxToggle = UIToggle("SFXToggle", true, preferences.ToggleSFX);
         preferences.musicToggle = UIToggle("MusicToggle", true, preferences.ToggleMusic);
         preferences.buttonsToggle = UIToggle("ButtonsToggle", true, preferences.ToggleButtonControls);
-        preferences.swipesToggle = UIToggle("SwipesToggle", false, null);
+        // The control toggles act as a toggle group: when either changes, the other takes the opposite value
+        preferences.swipesToggle = UIToggle("SwipesToggle", false, swipes => preferences.buttonsToggle.isOn = !swipes.isOn);
+        preferences.buttonsToggle.onValueChanged.AddListener(on => preferences.swipesToggle.isOn = !on);
         UIButton("Leaderboard").onClick.AddListener(score.OnShowLeaderboard);
         // The ad service is not in the code: this button stands for its reward callback
         UIButton("AdReward").onClick.AddListener(score.RewardForAd);
@@ -251,11 +253,11 @@ public static class GameScene
         bossBullet.AddComponent<PolygonCollider2D>().radius = 0.5f;
         bossBullet.AddComponent<EnemyBulletLogic>();
         bossBullet.AddComponent<Spikes>();
-        float[] angles = { 160, 180, 200 };
+        float[] angles = { -20, 0, 20 };
         GameObject[] holes = new GameObject[angles.Length];
         for (int i = 0; i < holes.Length; i++)
         {
-            holes[i] = Obj("BulletHole" + i, boss.transform, i - 1, -2);
+            holes[i] = Obj("BulletHole" + i, boss.transform, i - 1, 2);
             holes[i].transform.localRotation = Quaternion.Euler(0, 0, angles[i]);
             BossBulletShooter shooter = holes[i].AddComponent<BossBulletShooter>();
             shooter.BossBullet = bossBullet;
@@ -328,7 +330,7 @@ public static class GameScene
     {
         Toggle toggle = Obj(name).AddComponent<Toggle>();
         toggle.isOn = isOn;
-        if (onChange != null) toggle.onValueChanged.AddListener(on => onChange(toggle));
+        toggle.onValueChanged.AddListener(on => onChange(toggle));
         return toggle;
     }
 

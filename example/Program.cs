@@ -15,7 +15,7 @@ public static class Program
     public static void Main()
     {
         PathGenerator.OnChunkDone += () => chunks++;
-        PlayerPrefs.UseFile(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "blob-climber", "prefs"));
+        PlayerPrefs.UseFile(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "blob-climber", "prefs"));
         GameScene.Build();
         string line;
         while ((line = Console.ReadLine()) != null)

@@ -17,6 +17,7 @@ public class EnemyTests : SceneTest
     public void EnemiesComeWithArmsAndABossFollowsTheChunksUntilItFallsToTheShots()
     {
         NoSpikes();
+        Physics2D.IgnoreLayerCollision(GameScene.EnemyBullets, GameScene.BodiesWForce);
         RunUntil(() => spawner.ActiveEnemies.Count > 0, 3);
         EnemyLife enemy = spawner.ActiveEnemies[0].GetComponent<EnemyLife>();
         Assert.True(enemy.transform.position.y < Camera.main.ViewportToWorldPoint(Vector3.zero).y);
@@ -151,9 +152,10 @@ public class EnemyTests : SceneTest
     }
 
     [Fact]
-    public void BossApproachesReloadsFiresFromEachHoleAndDissolvesWithDamage()
+    public void BossApproachesReloadsFiresUpAtThePlayerAndDissolvesWithDamage()
     {
-        Run(0.1f);
+        NoSpikes();
+        RunUntil(() => Camera.main.WorldToViewportPoint(Player.Body.transform.position).y > 0.8f, 10);
         GameObject boss = Spawn(spawner.Boss, new Vector3(0, 0, 0));
         boss.GetComponent<EnemyLife>().SetMaxHits(100);
         Animator animator = boss.GetComponent<Animator>();
@@ -171,6 +173,10 @@ public class EnemyTests : SceneTest
         Host.Frame();
         for (int i = 0; i < bullets.Count; i++)
             Assert.True(Vector3.Distance(from[i] + shooters[i].transform.up * 1.2f, bullets[i].position) < 0.01f);
+        // the volley flies up into the player riding above the boss
+        Assert.True(Player.Body.transform.position.y > boss.transform.position.y);
+        int lives = PlayerDeath.instance.lives;
+        RunUntil(() => PlayerDeath.instance.lives == lives - 1, 1);
         Run(4);
         Assert.All(bullets, b => Assert.False(b.gameObject.activeSelf));
 

@@ -43,7 +43,7 @@ public class ServiceTests : SceneTest
     public void TogglesSaveTheSettingsWhichTheNextStartSetsBackAndTheyApplyThem()
     {
         Click("SFXToggle");
-        Click("ButtonsToggle");
+        Click("SwipesToggle");
         Start();
         PlayerPreferences preferences = Object.FindObjectOfType<PlayerPreferences>();
         Assert.False(preferences.sfxToggle.isOn);
@@ -63,6 +63,7 @@ public class ServiceTests : SceneTest
         Assert.All(SoundManager.instance.SoundFX, sound => Assert.False(sound.Source.mute));
         Assert.True(AudioControls.instance.Music[0].mute);
         Assert.True(PlayerControls.useButtonControls);
+        Assert.False(preferences.swipesToggle.isOn);
         var sent = Analytics.Events.Select(e => e.name + "=" + string.Join(",", e.data.Values)).ToList();
         Assert.Equal(new[] { "ToggleSFXClick=1", "ControlsOptionsSwitch=False", "ToggleSFXClick=0", "ToggleMusicClick=1", "ControlsOptionsSwitch=True" }, sent);
     }

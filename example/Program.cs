@@ -42,7 +42,7 @@ public static class Program
         }
     }
 
-    // One finger: down, held still, then lifted 0.1 s later the given pixels to the side
+    // One finger: down, moved the given pixels to the side over 0.1 s, then lifted
     static void Swipe(float pixels)
     {
         Vector2 start = new Vector2(540, 960);
@@ -50,7 +50,7 @@ public static class Program
         Frame();
         for (int i = 1; i < 5; i++)
         {
-            Input.AddTouch(new Touch { position = start, phase = TouchPhase.Stationary });
+            Input.AddTouch(new Touch { position = start + new Vector2(pixels * i / 5, 0), phase = TouchPhase.Moved });
             Frame();
         }
         Input.AddTouch(new Touch { position = start + new Vector2(pixels, 0), phase = TouchPhase.Ended });

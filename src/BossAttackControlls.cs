@@ -79,9 +79,7 @@ public class BossAttackControlls : MonoBehaviour
         while (true)
         {
             Vector3 dir = (targetPos - transform.position).normalized;
-            // transform.up is added on top of the step toward the target, so the boss also drifts
-            // along its own up axis every frame.
-            transform.Translate(transform.up + dir * (speed * Time.fixedDeltaTime));
+            transform.Translate(dir * (speed * Time.deltaTime));
             if (Vector2.Distance(targetPos, transform.position) < 2F) StartCoroutine(Attack());
             yield return null;
         }

@@ -76,12 +76,15 @@ public class EnemyLife : MonoBehaviour
 
     void RemoveArms()
     {
-        // Arms are released only when both exist; one arm on its own stays connected.
-        if (rArm != null && lArm != null)
+        // Each arm is released on its own, as either one may be missing.
+        if (rArm != null)
         {
             rArm.GetComponent<ArmScript>().DisconnectArm();
-            lArm.GetComponent<ArmScript>().DisconnectArm();
             rArm = null;
+        }
+        if (lArm != null)
+        {
+            lArm.GetComponent<ArmScript>().DisconnectArm();
             lArm = null;
         }
     }

@@ -187,20 +187,26 @@ public class PathGenerator : MonoBehaviour
                     if (pathCount == 1)
                     {
                         // The first chunk (genCount 0) always widens. Later chunks widen when
-                        // Random.value exceeds 0.2, about four times in five. Widening adds one
+                        // Random.value exceeds 0.8, about one time in five. Widening adds one
                         // node on each side, so x 6 to 8 becomes 5 to 9.
-                        if (genCount == 0 || Random.value > 0.2) //80% not to do this when the path count is 1, since one path is too wide otherwise, also making it not every time
+                        if (genCount == 0 || Random.value > 0.8) //80% not to do this when the path count is 1, since one path is too wide otherwise, also making it not every time
                         {
 
                             workNode = GetCell(new IntVector2(node.coordinates.x - 1, node.coordinates.y));
-                            workNode.walkable = true;
-                            walkableNodes.Add(workNode);
-                            Grid.walkableNodesInLastChunk++;
+                            if (!workNode.walkable)
+                            {
+                                workNode.walkable = true;
+                                walkableNodes.Add(workNode);
+                                Grid.walkableNodesInLastChunk++;
+                            }
 
                             workNode = GetCell(new IntVector2(node.coordinates.x + 1, node.coordinates.y));
-                            workNode.walkable = true;
-                            walkableNodes.Add(workNode);
-                            Grid.walkableNodesInLastChunk++;
+                            if (!workNode.walkable)
+                            {
+                                workNode.walkable = true;
+                                walkableNodes.Add(workNode);
+                                Grid.walkableNodesInLastChunk++;
+                            }
                         }
                     }
 
@@ -213,18 +219,24 @@ public class PathGenerator : MonoBehaviour
                         {
 
                             workNode = GetCell(new IntVector2(node.coordinates.x - 1, node.coordinates.y));
-                            workNode.walkable = true;
-                            walkableNodes.Add(workNode);
-                            Grid.walkableNodesInLastChunk++;
+                            if (!workNode.walkable)
+                            {
+                                workNode.walkable = true;
+                                walkableNodes.Add(workNode);
+                                Grid.walkableNodesInLastChunk++;
+                            }
 
                         }
                         else if (a == 1)
                         {
 
                             workNode = GetCell(new IntVector2(node.coordinates.x + 1, node.coordinates.y));
-                            workNode.walkable = true;
-                            walkableNodes.Add(workNode);
-                            Grid.walkableNodesInLastChunk++;
+                            if (!workNode.walkable)
+                            {
+                                workNode.walkable = true;
+                                walkableNodes.Add(workNode);
+                                Grid.walkableNodesInLastChunk++;
+                            }
 
                         }
                     }
@@ -265,13 +277,15 @@ public class PathGenerator : MonoBehaviour
         }
     }
 
+    // One generator for every pick: new ones made within the same clock tick would repeat a value.
+    System.Random randomizer = new System.Random();
+
     //random selection of direction item
     int SelectItem () {
 
         // Values in directionIndexes index possibleDirections: 0 up, 1 right, 2 left. Once the
         // same direction is picked maxSteps times in a row (curSteps 1, 2, 3), the list is rebuilt
         // without it. This forces a turn until another direction succeeds.
-        System.Random randomizer = new System.Random();
         int selectedDirection = directionIndexes[randomizer.Next(0, directionIndexes.Count)];
 
         if (selectedDirection == prevDirection) {

@@ -17,16 +17,16 @@ public class PickupLife : MonoBehaviour {
         sprite.enabled = false;
         GetComponent<CircleCollider2D>().enabled = false;
 
-        // Touching the floor only despawns the pickup. Anything else heals, but only while the
-        // player is alive.
+        // Touching the floor only despawns the pickup. Anything else despawns it too, and heals
+        // while the player is alive.
         if (other.gameObject.name != "Floor")
         {
             if (!Player.IsDead)
             {
                 SoundManager.instance.SoundFX[3].PlaySFX();
                 PlayerDeath.instance.pickupHealth();
-                gameObject.SetActive(false);
             }
+            gameObject.SetActive(false);
         } else
         {
             gameObject.SetActive(false);

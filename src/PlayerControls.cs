@@ -139,7 +139,7 @@ public class PlayerControls : MonoBehaviour
         foreach (var h in rayHit)
         {
             // applying extra force
-            h.collider.GetComponent<Rigidbody2D>().AddForce(posFrom.normalized * dashForce * Time.deltaTime, ForceMode2D.Impulse);
+            h.collider.GetComponent<Rigidbody2D>().AddForce(posFrom.normalized * dashForce * Time.fixedDeltaTime, ForceMode2D.Impulse);
         }
 
         PlayMovementSound();
@@ -161,7 +161,7 @@ public class PlayerControls : MonoBehaviour
         foreach (var h in rayHit)
         {
             // applying extra force
-            h.collider.GetComponent<Rigidbody2D>().AddForce(posFrom.normalized * dashForce * Time.deltaTime, ForceMode2D.Impulse);
+            h.collider.GetComponent<Rigidbody2D>().AddForce(posFrom.normalized * dashForce * Time.fixedDeltaTime, ForceMode2D.Impulse);
         }
 
         PlayMovementSound();
@@ -194,8 +194,7 @@ public class PlayerControls : MonoBehaviour
                         float gestureTime = Time.time - fingerStartTime;
                         float gestureDistance = (touch.position - fingerStartPos).magnitude;
 
-                        // A swipe takes under 0.15 seconds, covers more than 30 pixels and never
-                        // reports Moved, since Moved clears isSwipe.
+                        // A swipe takes under 0.15 seconds and covers more than 30 pixels.
                         if (isSwipe && gestureTime < maxSwipeTime && gestureDistance > minSwipeDist)// make sure is swipe incase, swipe time & distance
                         {                          
                             Vector2 direction = touch.position - fingerStartPos;
@@ -237,7 +236,6 @@ public class PlayerControls : MonoBehaviour
                         }
                         break;
                     case TouchPhase.Moved:
-                        isSwipe = false;
                         PlayerStates.isDashing = false;
                         break;
                     default:

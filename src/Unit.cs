@@ -154,8 +154,8 @@ public class Unit : MonoBehaviour
 				currentWaypoint = path[targetIndex];
 			}
             Vector3 dir = (currentWaypoint - transform.position).normalized;
-            // Each step is speed times the fixed timestep. At 30 and 0.02 s that is 0.6 units.
-            rb2D.MovePosition(transform.position + dir * (speed * Time.fixedDeltaTime));
+            // Each step is speed times the frame's time. At 30 and 0.02 s that is 0.6 units.
+            rb2D.MovePosition(transform.position + dir * (speed * Time.deltaTime));
             yield return null;
         }
 	}

@@ -68,9 +68,13 @@ public class EnemyTests : SceneTest
         Run(0.35f);
         Assert.Equal(original, enemy.GetComponent<SpriteRenderer>().color);
 
+        // an enemy with one arm lets it go when it dies
+        GameObject arm = Spawn(life.Arm, enemy.transform.position);
+        life.AddArms(null, arm);
         Vector3 position = enemy.transform.position;
         int explosions = Played(0);
         for (int i = 0; i < 3; i++) life.takeDamage();
+        Assert.Null(arm.GetComponent<HingeJoint2D>().connectedBody);
         Assert.Equal(10, PointsCounter.pointsCollected);
         Assert.False(enemy.activeSelf);
         Assert.Equal(explosions + 1, Played(0));
@@ -158,6 +162,10 @@ public class EnemyTests : SceneTest
         RunUntil(() => Camera.main.WorldToViewportPoint(Player.Body.transform.position).y > 0.8f, 10);
         GameObject boss = Spawn(spawner.Boss, new Vector3(0, 0, 0));
         boss.GetComponent<EnemyLife>().SetMaxHits(100);
+        // each frame the boss goes its speed's step straight toward the point above
+        Vector3 at = boss.transform.position;
+        Host.Frame();
+        Assert.Equal(1.5f, Vector3.Distance(at, boss.transform.position), 3);
         Animator animator = boss.GetComponent<Animator>();
         var shooters = boss.GetComponentsInChildren<BossBulletShooter>();
         RunUntil(() => animator.GetBool("attackmode"), 3);

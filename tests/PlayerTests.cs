@@ -67,10 +67,9 @@ public class PlayerTests : SceneTest
         Swipe(new Vector2(20, 0));
         Swipe(new Vector2(40, 100));
         Swipe(new Vector2(100, 0), 1, 2);
-        Swipe(new Vector2(100, 0), 2, 1, true);
         Assert.Equal(0, Pushes);
         float x = Player.Body.transform.position.x;
-        Swipe(new Vector2(-100, 10));
+        Swipe(new Vector2(-100, 10), 3, 1, true);
         Assert.Equal(1, Pushes);
         Run(0.2f);
         Assert.True(Player.Body.transform.position.x < x - 0.3f);

@@ -91,7 +91,7 @@ public class BlobConfigurator : MonoBehaviour {
         // with right 3. RightVerts must have at least as many entries as LeftVerts.
         for (int i = 0; i < LeftVerts.Count; i++)
         {
-            SpringJoint2D SJ2D = LeftVerts[i].AddComponent<SpringJoint2D>() as SpringJoint2D;
+            SpringJoint2D SJ2D = LeftVerts[i].AddComponent<SpringJoint2D>();
             SJ2D.connectedBody = RightVerts[(RightVerts.Count - 1) - i].GetComponent<Rigidbody2D>();
             float distanceToSJ = Vector3.Distance(SJ2D.gameObject.transform.position, SJ2D.connectedBody.transform.position);
             InitialDistances.Add(distanceToSJ);

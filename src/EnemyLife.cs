@@ -126,7 +126,7 @@ public class EnemyLife : MonoBehaviour
             GetComponent<Rigidbody2D>().AddForce(Vector2.down * 200, ForceMode2D.Impulse);
 
         // Dissolve tracks lost health, e.g. 10 of 40 hits gives 0.25.
-        if (isBoss) GetComponent<BossShader>().dissolve = (float)currentHits / (float)maxHits;
+        if (isBoss) GetComponent<BossShader>().dissolve = (float)currentHits / maxHits;
 
         // isDead stops points and explosion from firing twice when several hits land after death.
         if (currentHits >= maxHits && !isDead)

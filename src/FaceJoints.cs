@@ -16,7 +16,7 @@ public class FaceJoints : MonoBehaviour {
                 // Each outline vertex gets one spring whose rest length is its current distance.
                 // At 10 Hz with ratio 1, these are stiffer and more damped than the blob's cross
                 // springs.
-                SpringJoint2D SJ2D = gameObject.AddComponent<SpringJoint2D>() as SpringJoint2D;
+                SpringJoint2D SJ2D = gameObject.AddComponent<SpringJoint2D>();
                 SJ2D.connectedBody = outsideColliders[i].GetComponent<Rigidbody2D>();
                 float distanceToSJ = Vector3.Distance(transform.position, SJ2D.connectedBody.transform.position);
                 SJ2D.distance = distanceToSJ;

@@ -27,9 +27,9 @@ public class PickupSpawner : MonoBehaviour {
         // Thirty inactive life pickups are created up front.
         for (int i = 0; i < 30; i++)
         {
-            newAmmo = Instantiate(LifePickupPrefab) as GameObject;
-            newAmmo.name += string.Empty + i;
-            newAmmo.gameObject.SetActive(false);
+            newAmmo = Instantiate(LifePickupPrefab);
+            newAmmo.name += i;
+            newAmmo.SetActive(false);
             ActiveAmmo.Add(newAmmo);
             newAmmo.transform.parent = PickupsPoolFolder.transform;
         }
@@ -43,14 +43,14 @@ public class PickupSpawner : MonoBehaviour {
     {
         for (int i = 0; i < ActiveAmmo.Count; i++)
         {
-            if (ActiveAmmo[i] != null && ActiveAmmo[i].gameObject.activeInHierarchy == false)
+            if (ActiveAmmo[i] != null && ActiveAmmo[i].activeInHierarchy == false)
             {
                 return ActiveAmmo[i];
             }
         }
 
-        newAmmo = Instantiate(LifePickupPrefab) as GameObject;
-        newAmmo.gameObject.SetActive(false);
+        newAmmo = Instantiate(LifePickupPrefab);
+        newAmmo.SetActive(false);
         newAmmo.transform.parent = PickupsPoolFolder.transform;
         ActiveAmmo.Add(newAmmo);
         return newAmmo;
@@ -116,7 +116,7 @@ public class PickupSpawner : MonoBehaviour {
     {
         for (int i = 0; i < ActiveAmmo.Count; i++)
         {
-            if (ActiveAmmo[i].gameObject.activeInHierarchy && !isOnScreen(ActiveAmmo[i].transform.position))
+            if (ActiveAmmo[i].activeInHierarchy && !isOnScreen(ActiveAmmo[i].transform.position))
             {
                 ActiveAmmo[i].SetActive(false);
             }

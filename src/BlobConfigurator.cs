@@ -27,11 +27,11 @@ public class BlobConfigurator : MonoBehaviour {
         meshVerts = blobMesh.vertices;
         // Tagged children are collected in hierarchy order. There must be at least as many of them
         // as mesh vertices, because they are matched by index.
-        foreach (Transform childEnumerator in transform)
+        foreach (Transform child in transform)
         {
-            if (childEnumerator.tag == "BlobCollider")
+            if (child.tag == "BlobCollider")
             {
-                allVerts.Add(childEnumerator.gameObject);
+                allVerts.Add(child.gameObject);
             }
         }
 

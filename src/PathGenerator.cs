@@ -145,7 +145,7 @@ public class PathGenerator : MonoBehaviour
 
                 List<Node> activeCells = new List<Node>();
                 ActivePaths.Add(activeCells);
-                int lastTileXpositions = 0;
+                int lastTileXPosition = 0;
 
                 //first generation step
                 if (seedsPerPath == 1) {
@@ -166,11 +166,11 @@ public class PathGenerator : MonoBehaviour
                 // A step clears shouldGenerate when it reaches the top row. The field is shared,
                 // so it is set back before the next path.
                 while (shouldGenerate) {
-                    DoNextGenerationStep(activeCells, pathEdges[a][0], pathEdges[a][1], out lastTileXpositions);
+                    DoNextGenerationStep(activeCells, pathEdges[a][0], pathEdges[a][1], out lastTileXPosition);
                 }
 
                 shouldGenerate = true;
-                lastTileXPositions.Add(lastTileXpositions);
+                lastTileXPositions.Add(lastTileXPosition);
 
             }
 
@@ -303,8 +303,8 @@ public class PathGenerator : MonoBehaviour
     /// Marks a seed walkable with no bounds or overlap check, and makes it the current end of the
     /// path.
     /// </summary>
-    void DoFirstGenerationStep (List<Node> activeCells, IntVector2 seedPositions) {
-        workNode = setCell(seedPositions);
+    void DoFirstGenerationStep (List<Node> activeCells, IntVector2 seedPosition) {
+        workNode = setCell(seedPosition);
         workNode.walkable = true;
         walkableNodes.Add(workNode);
         Grid.walkableNodesInLastChunk++;
@@ -338,17 +338,17 @@ public class PathGenerator : MonoBehaviour
         roomLenght++;
     }
 
-    void RoomCell (IntVector2 seedPositions) {
-        workNode = GetCell(seedPositions);
+    void RoomCell (IntVector2 coordinates) {
+        workNode = GetCell(coordinates);
         workNode.walkable = true;
         walkableNodes.Add(workNode);
         Grid.walkableNodesInLastChunk++;
     }
 
     //main generating function
-    void DoNextGenerationStep (List<Node> activeCells, int minX, int maxX, out int pathXpositions) {
+    void DoNextGenerationStep (List<Node> activeCells, int minX, int maxX, out int pathXPosition) {
 
-        pathXpositions = 0;
+        pathXPosition = 0;
         int currentIndex = activeCells.Count - 1;
         currentCell = activeCells[currentIndex];
         bool didNotWork = false;
@@ -374,9 +374,9 @@ public class PathGenerator : MonoBehaviour
 
                 if (nextIntVectorCoordinate.y >= 1) {
 
-                    IntVector2 diagonalNeighborIntVectorCoordinates1 = new IntVector2(nextIntVectorCoordinate.x, nextIntVectorCoordinate.y - 1);
-                    if (!SuitablePathCoordinate(diagonalNeighborIntVectorCoordinates1, minX, maxX)) continue;
-                    diagonalNeighbor = GetCell(diagonalNeighborIntVectorCoordinates1);
+                    IntVector2 diagonalNeighborCoordinates = new IntVector2(nextIntVectorCoordinate.x, nextIntVectorCoordinate.y - 1);
+                    if (!SuitablePathCoordinate(diagonalNeighborCoordinates, minX, maxX)) continue;
+                    diagonalNeighbor = GetCell(diagonalNeighborCoordinates);
 
                     if (!diagonalNeighbor.walkable) {
 
@@ -398,7 +398,7 @@ public class PathGenerator : MonoBehaviour
                         // Reaching the top row ends this path.
                         if (nextIntVectorCoordinate.y + 1 == gridSizeY) {
                             shouldGenerate = false;
-                            pathXpositions = nextIntVectorCoordinate.x;
+                            pathXPosition = nextIntVectorCoordinate.x;
                         }
 
                     } else {
@@ -422,7 +422,7 @@ public class PathGenerator : MonoBehaviour
 
                     if (nextIntVectorCoordinate.y + 1 == gridSizeY) {
                         shouldGenerate = false;
-                        pathXpositions = nextIntVectorCoordinate.x;
+                        pathXPosition = nextIntVectorCoordinate.x;
                     }
                 }
             } else if (direction == 0 && !neighbor.walkable) { //up
@@ -442,7 +442,7 @@ public class PathGenerator : MonoBehaviour
 
                 if (nextIntVectorCoordinate.y + 1 == gridSizeY) {
                     shouldGenerate = false;
-                    pathXpositions = nextIntVectorCoordinate.x;
+                    pathXPosition = nextIntVectorCoordinate.x;
                 }
             } else if (neighbor.walkable) {
                 directionIndexes.Remove(direction);

@@ -240,7 +240,7 @@ public class ShootingManager : MonoBehaviour {
 	//Creates pool for bullet objects
 	void CreateBulletPool(){
 		BulletPool = new List<GameObject>();
-		for (int num = 0; num < poolSize; num++){
+		for (int i = 0; i < poolSize; i++){
 			GameObject obj;
 			obj = Instantiate (BulletPrefab);
 			obj.SetActive (false);
@@ -253,13 +253,13 @@ public class ShootingManager : MonoBehaviour {
 
 		// Takes the first inactive bullet. If all are in use the pool grows by one and never
 		// shrinks, so heavy fire keeps the extra bullets.
-		for (int num = 0; num < BulletPool.Count; num++) {
-			if (!BulletPool [num].activeInHierarchy) {
+		for (int i = 0; i < BulletPool.Count; i++) {
+			if (!BulletPool [i].activeInHierarchy) {
 				//Sets the bullet at the spawn position
-				BulletPool[num].transform.rotation = spawnRot;
-				BulletPool[num].transform.position = spawnPos;
-				BulletPool [num].SetActive (true);
-				return BulletPool [num];
+				BulletPool[i].transform.rotation = spawnRot;
+				BulletPool[i].transform.position = spawnPos;
+				BulletPool [i].SetActive (true);
+				return BulletPool [i];
 			}
 		}
 
@@ -368,13 +368,13 @@ public class ShootingManager : MonoBehaviour {
 
 		// The target height is the top edge of the viewport at depth 20, so bodies are pulled
 		// toward the top of the view and the player's x.
-		var TempobjPos = Camera.main.ViewportToWorldPoint (new Vector3(1, 1, 20));
+		var viewTopRight = Camera.main.ViewportToWorldPoint (new Vector3(1, 1, 20));
 
-		Vector2 PlayerPos = new Vector2 (gameObject.transform.position.x, TempobjPos.y );
+		Vector2 targetPos = new Vector2 (gameObject.transform.position.x, viewTopRight.y );
 
 		foreach (var item in Player.BodiesWForce) {
 			curPos = item.transform.position;
-			var error = PlayerPos - curPos;
+			var error = targetPos - curPos;
 			integrator += error * Time.deltaTime;
 			// When deltaTime is zero this divides by zero; the NaN check below then skips that
 			// force.

@@ -177,37 +177,37 @@ namespace UnityEngine
             foreach (var (t, g) in gaps) t.position += (Vector3)(g.sum / g.count);
 
             // Broad phase: a spatial hash of every live collider, queried around the ones with a body.
-            const float S = 2f;
-            var es = new List<(Collider2D c, bool body, int x0, int x1, int y0, int y1)>();
+            const float cellSize = 2f;
+            var entries = new List<(Collider2D c, bool body, int x0, int x1, int y0, int y1)>();
             foreach (var c in Host.colliders)
             {
                 if (!Live(c)) continue;
                 Vector2 p = c.transform.position;
                 float rad = c.WorldRadius;
-                es.Add((c, c.attachedRigidbody != null, (int)Math.Floor((p.x - rad) / S), (int)Math.Floor((p.x + rad) / S),
-                    (int)Math.Floor((p.y - rad) / S), (int)Math.Floor((p.y + rad) / S)));
+                entries.Add((c, c.attachedRigidbody != null, (int)Math.Floor((p.x - rad) / cellSize), (int)Math.Floor((p.x + rad) / cellSize),
+                    (int)Math.Floor((p.y - rad) / cellSize), (int)Math.Floor((p.y + rad) / cellSize)));
             }
             var grid = new Dictionary<(int, int), List<int>>();
-            for (int i = 0; i < es.Count; i++)
-                for (int x = es[i].x0; x <= es[i].x1; x++)
-                    for (int y = es[i].y0; y <= es[i].y1; y++)
+            for (int i = 0; i < entries.Count; i++)
+                for (int x = entries[i].x0; x <= entries[i].x1; x++)
+                    for (int y = entries[i].y0; y <= entries[i].y1; y++)
                     {
                         if (!grid.TryGetValue((x, y), out var l)) grid[(x, y)] = l = new List<int>();
                         l.Add(i);
                     }
             var now = new HashSet<(Collider2D, Collider2D)>();
             var fresh = new List<(Collider2D, Collider2D)>();
-            var seen = new int[es.Count];
-            for (int i = 0; i < es.Count; i++)
+            var seen = new int[entries.Count];
+            for (int i = 0; i < entries.Count; i++)
             {
-                if (!es[i].body) continue;
-                for (int x = es[i].x0; x <= es[i].x1; x++)
-                    for (int y = es[i].y0; y <= es[i].y1; y++)
+                if (!entries[i].body) continue;
+                for (int x = entries[i].x0; x <= entries[i].x1; x++)
+                    for (int y = entries[i].y0; y <= entries[i].y1; y++)
                         foreach (int j in grid[(x, y)])
                         {
-                            if (j == i || seen[j] == i + 1 || es[j].body && j < i) continue;
+                            if (j == i || seen[j] == i + 1 || entries[j].body && j < i) continue;
                             seen[j] = i + 1;
-                            Collider2D a = es[i].c, b = es[j].c;
+                            Collider2D a = entries[i].c, b = entries[j].c;
                             if (a.GetInstanceID() > b.GetInstanceID()) (a, b) = (b, a);
                             if (!Touch(a, b)) continue;
                             now.Add((a, b));
